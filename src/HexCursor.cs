@@ -53,7 +53,7 @@ public class HexCursor : MonoBehaviour {
 						if (Mouse.isMouseButtonUp){
 							ActionMenu.ActionMenu0.Set(Camera0.WorldToScreenPoint(tempVector+Vector3.up*Mathf.Lerp(3f,0.8f,MouseMove.currentCameraPos)));
                             ActionMenu.ActionMenu0.Enable=true;
-							if (ActionMenu.ActionMenu0.Type== ActionMenu.MenuType.OnFightable){
+							if (ActionMenu.ActionMenu0.Type== ActionMenu.MenuType.OnEnemy){
 								Location.VisualPlayer tempOther=Lobby.self.CurrentLocation.GetVisualPlayerFromCoord(ActionMenu.ActionMenu0.HexCoord);
 								if (tempOther!=null)
 									for (int j=0; j<6;j++)

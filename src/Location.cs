@@ -934,7 +934,7 @@ public class Location {
                                 StartGame.Player1.ShopExp += (1 + (damage - whom.Player.HP) / (float)whom.Player.MaxHP * 0.2f) * whom.Player.Gold * 0.0008f;
                                 DamageNumbers.AddNumber(
                                                         0, 0,
-                                                        "+" + (int) ((1 + (damage - whom.Player.HP) / (float) whom.Player.MaxHP * 0.1f) * whom.Player.Gold),
+                                                        "+" + (int) ((1 + (damage - whom.Player.HP) / (float) whom.Player.MaxHP * 0.2f) * whom.Player.Gold),
                                                         Color.white, 2);
                             }, 0.1f);
                             ItemTemplate tempTemplate = null;

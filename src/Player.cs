@@ -452,7 +452,7 @@ public class Player {
 
             case RightHand:
                 ret += 20 + SelfInventory.GetEquppedItem(7).Defence() +
-                    SelfInventory.GetEquppedItem(8).Defence() +
+                    SelfInventory.GetEquppedItem(9).Defence() +
                     SelfInventory.GetEquppedItem(4).Defence();
             break;
 
@@ -558,8 +558,8 @@ public class Player {
                         ret += SelfInventory.GetEquppedItem(2).DamageAbsorption;
                         SelfInventory.GetEquppedItem(2).AddDurability(-1);
                     } else {
-                        ret += SelfInventory.GetEquppedItem(11).DamageAbsorption;
-                        SelfInventory.GetEquppedItem(11).AddDurability(-1);
+                        ret += SelfInventory.GetEquppedItem(12).DamageAbsorption;
+                        SelfInventory.GetEquppedItem(12).AddDurability(-1);
                     }
                     break;
                 case Body:
@@ -679,9 +679,9 @@ public class Player {
     /// </summary>
     internal int SpeedTime {get{
         // Speed * (33 - Speed) peaks at Speed 16–17 (272). At Speed 10 with no effects the result
-        // is 500 - 230 = 270. The speed effect scales the reduction ×0.8 and the defence effect
-        // ×1.2, so the speed effect lengthens turns.
-        return (int)(500 - Speed * (33 - Speed) * (1f - (Effects[SpeedEffect] > 0 ? 0.2f : 0f) + (Effects[DefenceEffect] > 0 ? 0.2f : 0f)));
+        // is 500 - 230 = 270. The speed effect scales the reduction ×1.2 and the defence effect
+        // ×0.8, so the speed effect shortens turns.
+        return (int)(500 - Speed * (33 - Speed) * (1f + (Effects[SpeedEffect] > 0 ? 0.2f : 0f) - (Effects[DefenceEffect] > 0 ? 0.2f : 0f)));
     }}
 
     /// <summary>

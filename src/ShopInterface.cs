@@ -430,6 +430,9 @@ public class ShopInterface
                                 {
                                     StartGame.Player1.SelfInventory.RemoveItem(ShopInterface.items[i]);
                                     Lobby.self.CurrentLocation.GetPlayer().DrinkPotion((int) ShopInterface.items[i].ItemId);
+                                    // Refilter on the next frame so a used-up potion leaves the list; the rows
+                                    // below still read this pass's list.
+                                    new UnityTimer.Timer(UpdateInfo, 0f);
                                 }
                                 else
                                 {

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The game keeps its state in statics, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Plays the game in-process through the UnityPlayer's scene and commands.
+/// </summary>
+public static class Play {
+    static StringWriter errors = new StringWriter();
+
+    /// <summary>
+    /// A fresh start of the player: the game's statics as at launch, a new scene, three frames.
+    /// </summary>
+    public static void Start(string prefsFile = null) {
+        StartGame.Player1 = new Player();
+        Portals.FoundPortals = new bool[7];
+        Portals.Lvl = 0;
+        Portals.Chaos = false;
+        GuiInterface.CurrentTab = "Character";
+        while (!DialogBox.Check()) DialogBox.Dequeue();
+        ActionMenu.ActionMenu0.Enable = false;
+        Engine.Reset();
+        if (prefsFile != null) Engine.PrefsFile = prefsFile;
+        errors = new StringWriter();
+        Console.SetError(errors);
+        UnityEngine.Random.seed = 1;
+        Commands.Start();
+        Run("frames 3");
+    }
+
+    public static string Run(params string[] lines) {
+        StringWriter output = new StringWriter();
+        foreach (string line in lines) Commands.Run(line, output);
+        return output.ToString();
+    }
+
+    public static string Show() {
+        return Run("show");
+    }
+
+    /// <summary>
+    /// A new game in the first slot, up to the first battle on Lvl0.
+    /// </summary>
+    public static void NewGame(string mode = "normal") {
+        Start();
+        Run("click new game", "click " + mode, "click ok", "wait 2");
+    }
+
+    /// <summary>
+    /// A new game taken home to the town, with the given gold.
+    /// </summary>
+    public static void Town(int gold = 200) {
+        NewGame();
+        Lobby.self.CurrentLocation.Stop();
+        StartGame.Player1.Gold = gold;
+        Run("frames 2");
+    }
+
+    /// <summary>
+    /// What scripts printed on standard error since the start: an exception there fails the job.
+    /// </summary>
+    public static string Errors {
+        get { return errors.ToString(); }
+    }
+
+    public static string TempFile() {
+        return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+    }
+}
