@@ -22,6 +22,7 @@ public static class Play {
         Portals.Lvl = 0;
         Portals.Chaos = false;
         GuiInterface.CurrentTab = "Character";
+        CharacterSetup.Self = new CharacterSetup();
         while (!DialogBox.Check()) DialogBox.Dequeue();
         ActionMenu.ActionMenu0.Enable = false;
         Engine.Reset();
