@@ -63,6 +63,19 @@ public static class Play {
     }
 
     /// <summary>
+    /// Waits for the hero's turn and for the camera to settle on the hero.
+    /// </summary>
+    public static void MyTurn() {
+        for (int i = 0; i < 600 && !StartGame.Player1.YouTurn; i++) Run("frames 3");
+        Assert.True(StartGame.Player1.YouTurn);
+        Run("wait 2");
+    }
+
+    public static string Hex(Vector2i cell) {
+        return Run("hex " + cell.x + " " + cell.y, "show");
+    }
+
+    /// <summary>
     /// What scripts printed on standard error since the start: an exception there fails the job.
     /// </summary>
     public static string Errors {
