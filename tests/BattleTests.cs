@@ -125,6 +125,17 @@ public class BattleTests {
     }
 
     [Fact]
+    public void AUsedUpPotionLeavesTheInventoryAfterTheBattle() {
+        Play.NewGame();
+        Play.WinAtOnce();
+        StartGame.Player1.SelfInventory.Items.Find(i => i.ItemId == 100).AddQuantity(-2);
+        Play.Run("click inventory", "click potion of life", "frames 2");
+        Assert.True(StartGame.Player1.Effects[0] > 0);
+        Assert.DoesNotContain("Potion of life", Play.Show());
+        Assert.Equal("", Play.Errors);
+    }
+
+    [Fact]
     public void AWinPaysGoldAndOpensTheWayHomeAndALossCostsAFifthOfATenth() {
         StrongHero();
         foreach (var v in Here.Players.Values.Where(v => v.Team == 2)) v.Player.HP = 1;

@@ -76,6 +76,22 @@ public static class Play {
     }
 
     /// <summary>
+    /// On the hero's turn every enemy falls, and the hero's defending ends the battle.
+    /// </summary>
+    public static void WinAtOnce() {
+        MyTurn();
+        Location here = Lobby.self.CurrentLocation;
+        foreach (Location.VisualPlayer foe in here.Players.Values.Where(v => v.Team == 2)) {
+            foe.Player.HP = 0;
+            foe.die = true;
+            here.PathFindRemoveObstacle(foe.Coord);
+        }
+        Location.VisualPlayer hero = here.GetPlayer();
+        Run("hex " + hero.Coord.x + " " + (hero.Coord.y + 1), "click defend", "wait 2");
+        Assert.Equal(Player.BasicStatus.AfterBattle, StartGame.Player1.Status);
+    }
+
+    /// <summary>
     /// What scripts printed on standard error since the start: an exception there fails the job.
     /// </summary>
     public static string Errors {

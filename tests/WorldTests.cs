@@ -4,32 +4,16 @@ using UnityEngine;
 using Xunit;
 
 public class WorldTests {
-    /// <summary>
-    /// On the hero's turn every enemy falls, and the hero's defending ends the battle.
-    /// </summary>
-    static void WinAtOnce() {
-        Play.MyTurn();
-        Location here = Lobby.self.CurrentLocation;
-        foreach (Location.VisualPlayer foe in here.Players.Values.Where(v => v.Team == 2)) {
-            foe.Player.HP = 0;
-            foe.die = true;
-            here.PathFindRemoveObstacle(foe.Coord);
-        }
-        Location.VisualPlayer hero = here.GetPlayer();
-        Play.Run("hex " + hero.Coord.x + " " + (hero.Coord.y + 1), "click defend", "wait 2");
-        Assert.Equal(Player.BasicStatus.AfterBattle, StartGame.Player1.Status);
-    }
-
     [Fact]
     public void TheDoorLeadsToTheNextMapWhosePortalPaysOnceAndHomeLeadsToTown() {
         Play.NewGame();
-        WinAtOnce();
+        Play.WinAtOnce();
         Assert.Equal(200, StartGame.Player1.Gold);
         Play.Run("click 171", "wait 1");
         Assert.Equal("lvl4", CurrentScene.Self.name);
         Assert.Equal(Player.BasicStatus.OnLocation, StartGame.Player1.Status);
         Assert.Equal(new[] { "Enemy2", "Enemy3" }, Lobby.self.CurrentLocation.Players.Values.Skip(1).Select(v => v.Player.Name));
-        WinAtOnce();
+        Play.WinAtOnce();
         Assert.Equal(1200, StartGame.Player1.Gold);
         Assert.True(Portals.FoundPortals[0]);
         string found = Play.Show();
@@ -49,7 +33,7 @@ public class WorldTests {
         Play.Run("click speed x 1");
         Assert.Equal(1f, Time.timeScale);
         Play.Run("click speed x 2");
-        WinAtOnce();
+        Play.WinAtOnce();
         Assert.Equal(1f, Time.timeScale);
         Assert.DoesNotContain("Speed x", Play.Show());
     }
@@ -61,13 +45,13 @@ public class WorldTests {
         Assert.NotEmpty(foes);
         Assert.All(foes, name => Assert.Equal("Chaos", name));
 
-        WinAtOnce();
+        Play.WinAtOnce();
         Play.Run("click 172", "frames 2");
         for (int i = 0; i < 6; i++) Portals.FoundPortals[i] = true;
         Play.Run("click play", "click vitality", "wait 1", "click 171", "wait 1");
         Assert.Equal("lvl27", CurrentScene.Self.name);
         Assert.Contains("NobilityBoss", Lobby.self.CurrentLocation.Players.Values.Select(v => v.Player.Name));
-        WinAtOnce();
+        Play.WinAtOnce();
         Assert.Contains("All seven portals are found!", Play.Show());
         Play.Run("click ok", "frames 2");
         Assert.Equal(1, Portals.Lvl);
