@@ -28,7 +28,7 @@ public class DamageNumbers {
 
 	public static void Draw() {
 		// A number lives two seconds, or until the object it follows is gone.
-		numbers.RemoveAll(n => Time.time - n.Born > 2f || n.Born > Time.time || n.OnObject && n.Target == null);
+		numbers.RemoveAll(n => Time.time - n.Born > 2f || n.OnObject && n.Target == null);
 		foreach (Number n in numbers) {
 			Vector2 position = new Vector2(Screen.width / 2 + n.Position.x, n.Position.y + 40);
 			if (n.OnObject) {

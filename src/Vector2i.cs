@@ -70,8 +70,4 @@ public struct Vector2i {
 	public override int GetHashCode() {
 		return x * 397 ^ y;
 	}
-
-	public override string ToString() {
-		return "(" + x + ", " + y + ")";
-	}
 }

@@ -28,7 +28,6 @@ namespace UnityEngine {
 
         public override bool Equals(object other) { return other is Vector2 v && x.Equals(v.x) && y.Equals(v.y); }
         public override int GetHashCode() { return HashCode.Combine(x, y); }
-        public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")"; }
     }
 
     public struct Vector3 {
@@ -75,9 +74,6 @@ namespace UnityEngine {
             return other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
         }
         public override int GetHashCode() { return HashCode.Combine(x, y, z); }
-        public override string ToString() {
-            return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
-        }
     }
 
     public struct Rect {
@@ -91,9 +87,6 @@ namespace UnityEngine {
             return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
         }
 
-        public override string ToString() {
-            return "(x:" + x + ", y:" + y + ", width:" + width + ", height:" + height + ")";
-        }
     }
 
     public struct Color {
@@ -124,9 +117,6 @@ namespace UnityEngine {
             return other is Color c && r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
         }
         public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
-        public override string ToString() {
-            return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
-        }
     }
 
     public struct Ray {
