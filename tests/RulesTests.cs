@@ -48,6 +48,18 @@ public class RulesTests {
         Assert.Null(Path(world, new Vector2i(0, 1), new Vector2i(4, 1)));
     }
 
+    [Fact]
+    public void FromACellDiagonalToTheGoalTheFirstStepIsAFreeNeighbourAndNeverTheGoalsCell() {
+        World world = new World(new Vector2i(6, 6));
+        Vector2i goal = new Vector2i(3, 1), from = new Vector2i(4, 2);
+        world.MarkPosition(goal, true);
+        world.MarkPosition(from, true);
+        Vector2i step = Path(world, from, goal)[1];
+        Assert.NotEqual(goal, step);
+        Assert.True(from.IsHexNeighbor(step) && step.IsHexNeighbor(goal));
+        Assert.True(world.PositionIsFree(new Point3D(step.x, step.y, 0)));
+    }
+
     static Player Armoured(int bodyPart, int defence, int absorption) {
         Engine.Reset();
         Engine.Frame();

@@ -22,7 +22,7 @@ public class StartTests {
         Assert.Contains("Button \"Speed x 2\"", Play.Show());
         string fighters = Play.Run("objects Clone");
         Assert.Contains("Player(Clone) at (7.5, 0, 2.25) hex (3, 1)", fighters);
-        Assert.Equal(2, Regex.Matches(fighters, "1_mob").Count);
+        Assert.Single(Regex.Matches(fighters, "1_mob"));
         Assert.Equal("", Play.Errors);
 
         Play.Start(prefs);

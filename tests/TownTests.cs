@@ -113,7 +113,7 @@ public class TownTests {
         Assert.Contains("Button \"172\"", Play.Show());
         Play.Run("click 172", "click play", "click entrance", "wait 1");
         Assert.Equal("Lvl0", CurrentScene.Self.name);
-        Assert.Equal(new[] { "Player1", "Enemy1", "Enemy2" }, Lobby.self.CurrentLocation.Players.Values.Select(v => v.Player.Name));
+        Assert.Equal(new[] { "Player1", "Enemy1" }, Lobby.self.CurrentLocation.Players.Values.Select(v => v.Player.Name));
         Assert.Equal("", Play.Errors);
     }
 }

@@ -52,9 +52,9 @@ public static class PathFinder {
 		while(openList.HasNext()) {
 			var i = openList.ExtractFirst();
 
-			// Stops when within squared distance 3 of the goal, which covers adjacent hexes. The
+			// Stops on a hex neighbour of the goal, one of the six cells the search steps by. The
 			// goal node is then added with one extra step, whether or not it is free.
-			if(i.position.GetDistanceSquared(end) <= 3) {
+			if(new Vector2i(i.position.X, i.position.Y).IsHexNeighbor(new Vector2i(end.X, end.Y))) {
 				return new SearchNode(end, i.pathCost + 1, i.cost + 1, i);
 			}
 
@@ -97,7 +97,7 @@ public static class PathFinder {
 				}
 			}
 		}
-		// Returns null when no reachable cell comes within range of the goal.
+		// Returns null when no reachable cell lies next to the goal.
 		return null;
 	}
 }
