@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -132,6 +133,20 @@ public class BattleTests {
         Play.Run("click inventory", "click potion of life", "frames 2");
         Assert.True(StartGame.Player1.Effects[0] > 0);
         Assert.DoesNotContain("Potion of life", Play.Show());
+        Assert.Equal("", Play.Errors);
+    }
+
+    [Fact]
+    public void TheLevelsFlamesLightUpOnceTheBattleIsWon() {
+        Play.NewGame();
+        GameObject flames = Engine.Objects.Single(o => o.name == "Flames");
+        Light light = flames.GetComponent<Light>();
+        Assert.False(flames.activeInHierarchy);
+        List<float> ranges = new List<float>();
+        Play.WinAtOnce(() => { if (flames.activeInHierarchy) ranges.Add(light.range); });
+        Assert.Equal(0, ranges.Min());
+        Assert.InRange(ranges[ranges.Count - 1], 8, 11);
+        Assert.Contains("Flames at", Play.Run("objects Flames"));
         Assert.Equal("", Play.Errors);
     }
 

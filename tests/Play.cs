@@ -76,9 +76,10 @@ public static class Play {
     }
 
     /// <summary>
-    /// On the hero's turn every enemy falls, and the hero's defending ends the battle.
+    /// On the hero's turn every enemy falls, and the hero's defending ends the battle; eachFrame
+    /// runs after each of the two seconds' frames that follow.
     /// </summary>
-    public static void WinAtOnce() {
+    public static void WinAtOnce(Action eachFrame = null) {
         MyTurn();
         Location here = Lobby.self.CurrentLocation;
         foreach (Location.VisualPlayer foe in here.Players.Values.Where(v => v.Team == 2)) {
@@ -87,7 +88,11 @@ public static class Play {
             here.PathFindRemoveObstacle(foe.Coord);
         }
         Location.VisualPlayer hero = here.GetPlayer();
-        Run("hex " + hero.Coord.x + " " + (hero.Coord.y + 1), "click defend", "wait 2");
+        Run("hex " + hero.Coord.x + " " + (hero.Coord.y + 1), "click defend");
+        for (int i = 0; i < 60; i++) {
+            Run("frames 1");
+            if (eachFrame != null) eachFrame();
+        }
         Assert.Equal(Player.BasicStatus.AfterBattle, StartGame.Player1.Status);
     }
 

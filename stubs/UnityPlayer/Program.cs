@@ -128,8 +128,11 @@ public static class Commands {
             Vector3 p = o.transform.position;
             Vector2 cell = ConvertCoords.ConvertWorldHexCoordToCatresianCoord(new Vector2(p.x, p.z));
             Renderer renderer = o.GetComponent<Renderer>();
+            Light light = o.GetComponent<Light>();
             output.WriteLine(o.name + " at (" + p.x.ToString("0.##") + ", " + p.y.ToString("0.##") + ", " + p.z.ToString("0.##") + ") hex (" + cell.x + ", " + cell.y + ")" +
-                (renderer != null ? " colour " + Colour(renderer.material.color) : string.Empty));
+                (renderer != null ? " colour " + Colour(renderer.material.color) : string.Empty) +
+                (o.GetComponent<rot>() != null ? " turn " + o.transform.localEulerAngles.y.ToString("0.#") : string.Empty) +
+                (light != null ? " light intensity " + light.intensity.ToString("0.##") + " range " + light.range.ToString("0.##") : string.Empty));
         }
     }
 

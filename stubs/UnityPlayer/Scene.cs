@@ -22,6 +22,9 @@ public static class Scene {
         Camera camera = cameraObject.AddComponent<Camera>();
         cameraObject.AddComponent<MouseMove>();
         cameraObject.SetActive(true);
+        GameObject background = Inactive("Background");
+        background.AddComponent<Sprite>().size = new Vector2(2, 1);
+        background.SetActive(true);
 
         GameObject cursor = Inactive("HexCursor");
         cursor.AddComponent<MeshRenderer>();
@@ -30,6 +33,7 @@ public static class Scene {
 
         GameObject dressingRoom = Inactive("DressingRoom");
         GameObject doll = Character("Doll", true);
+        doll.AddComponent<DollShift>();
         doll.transform.parent = dressingRoom.transform;
         GameObject battleControls = Inactive("BattleControls");
         GameObject lobbyObject = Inactive("Lobby");
@@ -102,6 +106,7 @@ public static class Scene {
             GameObject door = new GameObject("Door");
             door.transform.position = ConvertCoords.ConvertCatresianCoordToWorldHexCoord(new Vector2(size[0] - 1, size[1] - 1));
             door.transform.parent = level.transform;
+            door.AddComponent<rot>();
             scene.KeyObjects = new[] { home.transform, door.transform };
             scene.Type = new[] { SpecialHexCellParams.CellType.Home, SpecialHexCellParams.CellType.PlayersSpawn1 };
             scene.Where = new[] { string.Empty, Maps[next] };
@@ -110,6 +115,19 @@ public static class Scene {
             scene.Type = new[] { SpecialHexCellParams.CellType.Home };
             scene.Where = new[] { string.Empty };
         }
+        GameObject torch = new GameObject("Torch");
+        torch.transform.parent = level.transform;
+        GameObject cap = new GameObject("Cap");
+        cap.transform.parent = torch.transform;
+        TorchCapWind wind = torch.AddComponent<TorchCapWind>();
+        wind.light = torch.AddComponent<Light>();
+        wind.capRigidbody = cap.AddComponent<Rigidbody>();
+        GameObject fire = new GameObject("Fire");
+        fire.transform.parent = level.transform;
+        GameObject flames = Inactive("Flames");
+        flames.transform.parent = fire.transform;
+        flames.AddComponent<RacshasLight>().RLight = flames.AddComponent<Light>();
+        fire.AddComponent<RacshasFireOn>().enabledObjects = flames;
         level.SetActive(true);
     }
 }
