@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Enemies by map cell: cell 100 + n makes preset n (1–14, named as in SpecialHexCellParams.CellType);
-/// n = 100 is the chaos mob, which grows with the hero's level.
+/// n = 100 is the chaos mob, preset 0: no attribute points and the short sword, whatever the hero's level.
 /// </summary>
 public class PlayersPresets {
 	private static int lastId = 0;
@@ -38,12 +38,8 @@ public class PlayersPresets {
 			case 14: pl = Create(n, 8, 7, 8, 6, 1200, new int[] {32, 5, 35, 36, 37, 38, 39}, new int[] {1, 2, 3});
 				pl.AiSoulDestruction = true; pl.AiControlImmune = true; pl.AiDrinkSpeed = true; pl.AiDrinkLife = true; break;
 			default:
-				// Chaos: one stat point per four hero levels in each stat, capped at 10.
-				int stat = Mathf.Min(10, StartGame.Player1.Lvl / 4);
-				int weapon = new int[] {1, 28, 29, 31, 33, 32}[Random.Range(0, 6)];
-				pl = Create(n, stat, stat, stat, stat, 40 + 15 * StartGame.Player1.Lvl,
-					StartGame.Player1.Lvl > 4 ? new int[] {weapon, 5} : new int[] {weapon}, new int[] {0, 1, 2, 3, 4, 5});
-				pl.Ai50Run = true; pl.AiDrinkLife = true;
+				// Chaos: the same at every hero level, no stronger than preset 1.
+				pl = Create(n, 0, 0, 0, 0, 60, new int[] {1}, new int[] {0, 1, 2, 3, 4, 5});
 				break;
 		}
 		return pl;

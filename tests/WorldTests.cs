@@ -44,6 +44,7 @@ public class WorldTests {
         string[] foes = Lobby.self.CurrentLocation.Players.Values.Skip(1).Select(v => v.Player.Name).ToArray();
         Assert.NotEmpty(foes);
         Assert.All(foes, name => Assert.Equal("Chaos", name));
+        Assert.All(Lobby.self.CurrentLocation.Players.Values.Skip(1), v => Assert.Equal(1, v.Player.SelfInventory.GetEquppedItem(1).ItemId));
 
         Play.WinAtOnce();
         Play.Run("click 172", "frames 2");
