@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Enemies by map cell: cell 100 + n makes preset n (1–14, named as in SpecialHexCellParams.CellType);
 /// n = 100 is the chaos mob, preset 0: no attribute points and the short sword, whatever the hero's level.
