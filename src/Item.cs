@@ -385,15 +385,15 @@ public class Item
 
     /// <summary>
     /// Wear cuts stats but only once durability falls below 90 percent; e.g. 50 percent durability
-    /// gives a factor of 0.6.
+    /// gives a factor of 0.6. An item of zero durability shows no wear.
     /// </summary>
     public float BadDurabilityFactor()
     {
-        return Mathf.Min(1.0f, (float) CurrentDurability / (float) Durability  + 0.1f); 
+        return Durability == 0 ? 1.0f : Mathf.Min(1.0f, (float) CurrentDurability / (float) Durability  + 0.1f); 
     }
     public float CurrentDurabilityFactor()
     {
-        return (float)CurrentDurability / (float)Durability; 
+        return Durability == 0 ? 1.0f : (float)CurrentDurability / (float)Durability; 
     }
 
     public int Attack()

@@ -34,6 +34,9 @@ public class Sprite : MonoBehaviour {
 		// The flags become 0 or 1 and mirror the UVs: leftRightSide alone gives
 		// (1,0),(1,1),(0,1),(0,0), a horizontal flip.
 		Vector2 tempVector2= new Vector2(System.Convert.ToInt32(leftRightSide),System.Convert.ToInt32(upDownSide));
+		// Frees the previous mesh before building a new one, so repeated builds do not pile up
+		// meshes.
+		DestroyImmediate(meshFilter.sharedMesh);
 			meshFilter.sharedMesh=CreateMesh(size,
 				new Vector2(tempVector2.x,tempVector2.y),
 				new Vector2(tempVector2.x,1-tempVector2.y),
@@ -43,9 +46,10 @@ public class Sprite : MonoBehaviour {
 	}
 	public Material firstMaterial;
 	public void applyMeshChanges(){
-		// Captured on every rebuild, so SwitchMaterial(0) restores whatever material was set when
-		// the mesh was last rebuilt.
-		firstMaterial=renderer.sharedMaterial;
+		// Captured on every rebuild unless the second material is showing, so SwitchMaterial(0)
+		// restores the material that was set before the switch.
+		if (renderer.sharedMaterial!=secondMaterial)
+			firstMaterial=renderer.sharedMaterial;
 		Vector2 screenSize=new Vector2();
 		screenSize.y=Camera.main.orthographicSize*2.0f;
 		screenSize.x=screenSize.y*Screen.width/Screen.height;
@@ -54,9 +58,6 @@ public class Sprite : MonoBehaviour {
 			// (0,0) gives minus half the view size.
 			transform.position=new Vector3( screenSize.x/100.0f*pos.x-screenSize.x/2,screenSize.y/100.0f*pos.y-screenSize.y/2,transform.position.z );
 		}
-		// Frees the previous mesh before Start builds a new one, so repeated rebuilds do not pile
-		// up meshes.
-		DestroyImmediate(meshFilter.sharedMesh);
 		Start();
 	}
 	MeshFilter meshFilter;

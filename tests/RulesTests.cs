@@ -100,6 +100,14 @@ public class RulesTests {
     }
 
     [Fact]
+    public void AnItemOfZeroDurabilityKeepsItsDamageDefenceAndAbsorption() {
+        Item piece = new Item(new ItemTemplate("piece", 50, new[] { Inventory.Body }, 100, 0, 0, ItemTemplate.ItemBasicType.Armor) { Defence = 40, DamageAbsorption = 30 });
+        Assert.Equal(60, piece.DamageMax);
+        Assert.Equal(40, piece.Defence());
+        Assert.Equal(30, piece.DamageAbsorption);
+    }
+
+    [Fact]
     public void TheSpeedPotionShortensTurnsAndTheDefencePotionLengthensThem() {
         Player player = new Player();
         player.Speed = 10;

@@ -55,7 +55,7 @@ public static class PathFinder {
 			// Stops on a hex neighbour of the goal, one of the six cells the search steps by. The
 			// goal node is then added with one extra step, whether or not it is free.
 			if(new Vector2i(i.position.X, i.position.Y).IsHexNeighbor(new Vector2i(end.X, end.Y))) {
-				return new SearchNode(end, i.pathCost + 1, i.cost + 1, i);
+				return new SearchNode(end, i.cost + 1, i.pathCost + 1, i);
 			}
 
 			if(i.position.X % 2 == 0) {
