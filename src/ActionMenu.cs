@@ -52,7 +52,7 @@ public class ActionMenu{
 				}
 				// Aimed attack is offered only when stamina covers the equipped item's SP cost;
 				// otherwise a red, inert button is drawn so the layout stays fixed.
-				if(StartGame.Player1.SelfInventory.GetEquppedItem(1).SPCost() <= StartGame.Player1.SP){
+				if(StartGame.Player1.SelfInventory.GetEquppedItem(Inventory.RHand).SPCost() <= StartGame.Player1.SP){
 					if(GUI.Button(new Rect(_x+49, _y, 98,98), new GUIContent(GuiInterface.Textures[157], Localization.GetPhrase("aimingattack")), "ActionButton")){
 						Type = MenuType.BodyParts;
 					}
@@ -67,7 +67,7 @@ public class ActionMenu{
 				// Strong attack needs 1.8 times the weapon's SP cost. The shown chance is the mean
 				// of the six part chances, clamped to 5-95; for example parts summing to 300 show
 				// 50%.
-				if(StartGame.Player1.SelfInventory.GetEquppedItem(1).SPCost()*1.8f <= StartGame.Player1.SP){
+				if(StartGame.Player1.SelfInventory.GetEquppedItem(Inventory.RHand).SPCost()*1.8f <= StartGame.Player1.SP){
 					if(GUI.Button(new Rect(_x+120, _y+98, 98,98), new GUIContent(GuiInterface.Textures[158], Localization.GetPhrase("strongattack")+ " "+Mathf.Min(95, Mathf.Max(5, (attackMass[0]+attackMass[1]+attackMass[2]+attackMass[3]+attackMass[4]+attackMass[5])/6))+"%"), "ActionButton")){
 						// Attack code 10 selects the strong attack; codes 0-5 are body parts and
 						// 11 is the soul attack.
@@ -83,7 +83,7 @@ public class ActionMenu{
 				// above 0.
 				if(Portals.FoundPortals[5] || Portals.Lvl>0){
 					// Needs twice the weapon's SP cost in both stamina and HP.
-					if(StartGame.Player1.SelfInventory.GetEquppedItem(1).SPCost()*2 <= StartGame.Player1.SP && StartGame.Player1.SelfInventory.GetEquppedItem(1).SPCost()*2 <= StartGame.Player1.HP){
+					if(StartGame.Player1.SelfInventory.GetEquppedItem(Inventory.RHand).SPCost()*2 <= StartGame.Player1.SP && StartGame.Player1.SelfInventory.GetEquppedItem(Inventory.RHand).SPCost()*2 <= StartGame.Player1.HP){
 						if(GUI.Button(new Rect(_x+120, _y+196, 98,98), new GUIContent(GuiInterface.Textures[158], Localization.GetPhrase("souldestruction")+ " "+Mathf.Min(95, Mathf.Max(5, (attackMass[0]+attackMass[1]+attackMass[2]+attackMass[3]+attackMass[4]+attackMass[5])/6))+"%"), "ActionButton")){
 							Lobby.self.CurrentLocation.GetPlayer().Attack(HexCoord, 11);
 						}
@@ -128,9 +128,8 @@ public class ActionMenu{
 					Lobby.self.CurrentLocation.GetPlayer().Move(HexCoord);
 					enable = false;
 				}
-				// Running is refused when DamagedLimbs[4] or [5] is above zero, the same indices
-				// as the leg buttons, as well as when stamina is short.
-				if(StartGame.Player1.RunSPCost <= StartGame.Player1.SP && StartGame.Player1.DamagedLimbs[5]<=0 && StartGame.Player1.DamagedLimbs[4]<=0){
+				// Running is refused when either leg is injured, as well as when stamina is short.
+				if(StartGame.Player1.RunSPCost <= StartGame.Player1.SP && StartGame.Player1.DamagedLimbs[Player.LeftLeg]<=0 && StartGame.Player1.DamagedLimbs[Player.RightLeg]<=0){
 					if(GUI.Button(new Rect(_x+120, _y+98, 98,98), new GUIContent(GuiInterface.Textures[155], Localization.GetPhrase("run")), "ActionButton")){
 						Lobby.self.CurrentLocation.GetPlayer().Run(HexCoord);
 						enable = false;
@@ -151,7 +150,7 @@ public class ActionMenu{
 					Lobby.self.CurrentLocation.GetPlayer().Move(HexCoord);
 					enable = false;
 				}
-				if(StartGame.Player1.RunSPCost <= StartGame.Player1.SP && StartGame.Player1.DamagedLimbs[5]<=0 && StartGame.Player1.DamagedLimbs[4]<=0){
+				if(StartGame.Player1.RunSPCost <= StartGame.Player1.SP && StartGame.Player1.DamagedLimbs[Player.LeftLeg]<=0 && StartGame.Player1.DamagedLimbs[Player.RightLeg]<=0){
 					if(GUI.Button(new Rect(_x+120, _y+98, 98,98), new GUIContent(GuiInterface.Textures[155], Localization.GetPhrase("run")), "ActionButton")){
 						Lobby.self.CurrentLocation.GetPlayer().Run(HexCoord);
 						enable = false;

@@ -691,7 +691,7 @@ public class Location {
             Angle = Coord.HexAngle(targetPos, Coord.x);
             GO.transform.eulerAngles = new Vector3(0, Angle, 0);
             VisualPlayer whom = _location.GetVisualPlayerFromCoord(targetPos);
-            Item weapon = Player.SelfInventory.GetEquppedItem(1);
+            Item weapon = Player.SelfInventory.GetEquppedItem(Inventory.RHand);
             // Facing difference between attacker and target. 0 is a hit from directly behind and
             // gets the largest bonus (1.3). 60 and 120 get smaller bonuses. 180, 120 and 240 also
             // allow a shield block or parry. A raw difference of 300 gets no bonus.
@@ -717,9 +717,9 @@ public class Location {
                 weapon.AddDurability(-2);
                 Player.HP = Mathf.Max(1, Player.HP - (int)spCost);
                 if (weapon.Type2 == ItemTemplate.ItemAdvansedType.TwoHandSword) {
-                    Player.DamagedLimbs[0] += (int)spCost;
+                    Player.DamagedLimbs[Player.LeftHand] += (int)spCost;
                 }
-                Player.DamagedLimbs[3] += (int) spCost;
+                Player.DamagedLimbs[Player.RightHand] += (int) spCost;
                 doubleBlow = true;
             }
 
@@ -730,7 +730,7 @@ public class Location {
                 damage *= 0.85f;
             }
 
-            if (whom.Player.Effects[2] > 0) {
+            if (whom.Player.Effects[Player.DefenceEffect] > 0) {
                 damage = damage / 2f;
             }
 
@@ -764,8 +764,8 @@ public class Location {
                 // otherwise a parry half the time when armed, otherwise a dodge. All three leave
                 // damage at 0.
                 if (UnityEngine.Random.Range(0, 4) != 0 && (anglePower == 180 || anglePower == 120 || anglePower == 240)
-                                              && whom.Player.SelfInventory.GetEquppedItem(0).Type1 == ItemTemplate.ItemBasicType.Shield) {
-                    whom.Player.SelfInventory.GetEquppedItem(0).AddDurability(-1);
+                                              && whom.Player.SelfInventory.GetEquppedItem(Inventory.LHand).Type1 == ItemTemplate.ItemBasicType.Shield) {
+                    whom.Player.SelfInventory.GetEquppedItem(Inventory.LHand).AddDurability(-1);
                     weapon.AddDurability(-1);
                     action += () =>
                           {
@@ -778,7 +778,7 @@ public class Location {
                                  };
                 }
                 else if(!(weapon.ItemId < 0 || UnityEngine.Random.Range(0, 2) != 0 || (anglePower != 180 && anglePower != 120 && anglePower != 240))) {
-                    whom.Player.SelfInventory.GetEquppedItem(1).AddDurability(-1);
+                    whom.Player.SelfInventory.GetEquppedItem(Inventory.RHand).AddDurability(-1);
                     weapon.AddDurability(-1);
                     action += () =>
                     {
@@ -802,9 +802,9 @@ public class Location {
                 damage = 0;
             }
             else {
-                // Weapon mod 5 makes a defender who is not immune join the attacker's team on a
+                // A Hypnotic weapon makes a defender who is not immune join the attacker's team on a
                 // zone-1 hit.
-                if (weapon.Mods[5] == 1 && !whom.Player.AiControlImmune && weapon.CurrentDurability > 0 && where == 1) {
+                if (weapon.Mods[Item.Hypnotic] == 1 && !whom.Player.AiControlImmune && weapon.CurrentDurability > 0 && where == 1) {
                     whom.Team = Team;
                 }
                 // Armour absorbs flat damage after penetration, with a floor of 0. Example: damage
@@ -821,7 +821,7 @@ public class Location {
                             damage *= 1.2f;
                             whom.Player.FleeFactor = 0;
                         }
-                        whom.Player.DamagedLimbs[1] += timeDmg;
+                        whom.Player.DamagedLimbs[Player.Head] += timeDmg;
                     }
                     else if (where == 2) {
                         dmgSP += 40;
@@ -829,7 +829,7 @@ public class Location {
                             dmgSP += Mathf.Max(0, (500 + damage - whom.Player.MaxHP * 0.4f) * 0.3f) * weapon.Weight / 100f;
                             damage *= 1.2f;
                         }
-                        whom.Player.DamagedLimbs[2] += (int) dmgSP;
+                        whom.Player.DamagedLimbs[Player.Body] += (int) dmgSP;
                     }
                     else if (where == 0) {
                         if (whom.Player.SelfPerks.SturdyLimbs) {
@@ -839,13 +839,13 @@ public class Location {
                         if (damage / whom.Player.MaxHP * 200 > UnityEngine.Random.Range(0, 100)) {
                             // A limb is broken only once. Below 10000 it jumps to 1,000,000 and
                             // gets the bonus multiplier, and an already broken limb gets neither.
-                            if (whom.Player.DamagedLimbs[0] < 10000) {
-                                whom.Player.DamagedLimbs[0] = 1000 * 1000;
+                            if (whom.Player.DamagedLimbs[Player.LeftHand] < 10000) {
+                                whom.Player.DamagedLimbs[Player.LeftHand] = 1000 * 1000;
                                 damage *= 1.5f;
                             }
                         }
                         else {
-                            whom.Player.DamagedLimbs[0] += (int) (damage * 10);
+                            whom.Player.DamagedLimbs[Player.LeftHand] += (int) (damage * 10);
                         }
                     }
                     else if (where == 3) {
@@ -854,13 +854,13 @@ public class Location {
                         }
                         damage *= 0.8f;
                         if (damage / whom.Player.MaxHP * 200 > UnityEngine.Random.Range(0, 100)) {
-                            if (whom.Player.DamagedLimbs[3] < 10000) {
-                                whom.Player.DamagedLimbs[3] = 1000 * 1000;
+                            if (whom.Player.DamagedLimbs[Player.RightHand] < 10000) {
+                                whom.Player.DamagedLimbs[Player.RightHand] = 1000 * 1000;
                                 damage *= 1.5f;
                             }
                         }
                         else {
-                            whom.Player.DamagedLimbs[3] += (int) (damage * 10);
+                            whom.Player.DamagedLimbs[Player.RightHand] += (int) (damage * 10);
                         }
                     }
                     else if (where == 5) {
@@ -869,13 +869,13 @@ public class Location {
                         }
                         damage *= 0.9f;
                         if (damage / whom.Player.MaxHP * 200 > UnityEngine.Random.Range(0, 100)) {
-                            if (whom.Player.DamagedLimbs[5] < 10000) {
-                                whom.Player.DamagedLimbs[5] = 1000 * 1000;
+                            if (whom.Player.DamagedLimbs[Player.LeftLeg] < 10000) {
+                                whom.Player.DamagedLimbs[Player.LeftLeg] = 1000 * 1000;
                                 damage *= 1.34f;
                             }
                         }
                         else {
-                            whom.Player.DamagedLimbs[5] += (int) (damage * 10);
+                            whom.Player.DamagedLimbs[Player.LeftLeg] += (int) (damage * 10);
                         }
                     }
                     else if (where == 4) {
@@ -884,27 +884,27 @@ public class Location {
                         }
                         damage *= 0.9f;
                         if (damage / whom.Player.MaxHP * 200 > UnityEngine.Random.Range(0, 100)) {
-                            if (whom.Player.DamagedLimbs[4] < 10000) {
-                                whom.Player.DamagedLimbs[4] = 1000 * 1000;
+                            if (whom.Player.DamagedLimbs[Player.RightLeg] < 10000) {
+                                whom.Player.DamagedLimbs[Player.RightLeg] = 1000 * 1000;
                                 damage *= 1.34f;
                             }
                         }
                         else {
-                            whom.Player.DamagedLimbs[4] += (int) (damage * 10);
+                            whom.Player.DamagedLimbs[Player.RightLeg] += (int) (damage * 10);
                         }
                     }
 
-                    if (weapon.Mods[4] == 1) {
+                    if (weapon.Mods[Item.Occult] == 1) {
                         if (damage / whom.Player.MaxHP * 200 > UnityEngine.Random.Range(0, 100)) {
-                            whom.Player.Effects[4] += (int) damage;
+                            whom.Player.Effects[Player.BleedingEffect] += (int) damage;
                         }
                     }
-                    else if(weapon.Mods[6] == 1) {
-                        whom.Player.Effects[4] += (int)damage / 5;
-                        Player.Effects[4] += (int) damage;
+                    else if(weapon.Mods[Item.Cursed] == 1) {
+                        whom.Player.Effects[Player.BleedingEffect] += (int)damage / 5;
+                        Player.Effects[Player.BleedingEffect] += (int) damage;
                     }
 
-                    if (weapon.Mods[3] == 1) {
+                    if (weapon.Mods[Item.Hungry] == 1) {
                         Player.AddHP(damage / 10);
                     }
                 }
@@ -944,7 +944,7 @@ public class Location {
                                     tempTemplate = VirtualItemDB.GetItem(new int[] { 34, 35, 36, 37, 38, 39 }[UnityEngine.Random.Range(0, 6) ]);
                                 }
                                 else {
-                                    tempTemplate = VirtualItemDB.GetItem(whom.Player.SelfInventory.GetEquppedItem(1).ItemId);
+                                    tempTemplate = VirtualItemDB.GetItem(whom.Player.SelfInventory.GetEquppedItem(Inventory.RHand).ItemId);
                                 }
                             }
                             else if (whom.Player.AiDrinkLife && UnityEngine.Random.Range(0, 2) == 0 || UnityEngine.Random.Range(0, 20) == 0) {
@@ -1027,17 +1027,17 @@ public class Location {
 
         public void DrinkPotion(int potionType) {
             if (potionType == 100) {
-                Player.Effects[0] += 500 * (Player.SelfPerks.Chemist ? 2 : 1);
+                Player.Effects[Player.HealEffect] += 500 * (Player.SelfPerks.Chemist ? 2 : 1);
             }
             if (potionType == 101) {
-                Player.Effects[1] += 2000 * (Player.SelfPerks.Chemist ? 2 : 1);
+                Player.Effects[Player.SpeedEffect] += 2000 * (Player.SelfPerks.Chemist ? 2 : 1);
                 Player.HP = (int) Mathf.Max(1, Player.HP - Player.MaxHP * 0.2f);
             }
             if (potionType == 102) {
-                Player.Effects[2] += 2000 * (Player.SelfPerks.Chemist ? 2 : 1);
+                Player.Effects[Player.DefenceEffect] += 2000 * (Player.SelfPerks.Chemist ? 2 : 1);
             }
             if (potionType == 103) {
-                Player.Effects[3] += 2000 * (Player.SelfPerks.Chemist ? 2 : 1);
+                Player.Effects[Player.AccuracyEffect] += 2000 * (Player.SelfPerks.Chemist ? 2 : 1);
             }
             if (potionType == 104) {
                 // Potion 104 sets HP and SP to the average of their fractions. Example: 50 percent
@@ -1178,11 +1178,11 @@ public class Location {
             if (nearTarget != null) {
                 if (Coord.IsHexNeighbor(nearTarget.Coord)) {
                     if (Player.AiSoulDestruction && UnityEngine.Random.Range(0, 2) == 0 && Player.HP > Player.MaxHP / 2f &&
-                        Player.SelfInventory.GetEquppedItem(1).SPCost() * 2 <= Player.SP && Player.SelfInventory.GetEquppedItem(1).SPCost() * 2 <= Player.HP) {
+                        Player.SelfInventory.GetEquppedItem(Inventory.RHand).SPCost() * 2 <= Player.SP && Player.SelfInventory.GetEquppedItem(Inventory.RHand).SPCost() * 2 <= Player.HP) {
                         Attack(nearTarget.Coord, 11);
                         return;
                     }
-                    if (Player.SelfInventory.GetEquppedItem(1).SPCost() <= Player.SP) {
+                    if (Player.SelfInventory.GetEquppedItem(Inventory.RHand).SPCost() <= Player.SP) {
                         Attack(nearTarget.Coord, Player.AiAttackBodyPart[UnityEngine.Random.Range(0, Player.AiAttackBodyPart.Length)]);
                     }
                     else {
@@ -1192,7 +1192,7 @@ public class Location {
                 }
                 Vector2i needCell = _location.FindPath(Coord, nearTarget.Coord);
                 if (needCell != Coord) {
-                    if (Player.SP >= Player.RunSPCost + Player.SelfInventory.GetEquppedItem(1).SPCost()) {
+                    if (Player.SP >= Player.RunSPCost + Player.SelfInventory.GetEquppedItem(Inventory.RHand).SPCost()) {
                         if (Player.Ai50Run && UnityEngine.Random.Range(0, 2) == 0 ||
                             (Player.AiOnlyRun || (Player.AiSmartRun && needCell.IsHexNeighbor(nearTarget.Coord)))) {
                             Run(needCell);

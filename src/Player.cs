@@ -12,7 +12,7 @@ public class Player {
     #region Константы
     /// <summary>
     /// Limb indexes into DamagedLimbs, which has 6 entries. GetAverageDefence relies on the range
-    /// 0..5. LeftHand (0) is also passed to GetEquppedItem as an equipment slot.
+    /// 0..5.
     /// </summary>
     internal const byte LeftHand = 0;
 	internal const byte Head = 1;
@@ -372,7 +372,7 @@ public class Player {
         // Each penalty multiplies the ones before. A two-handed weapon with both arms and both
         // legs hurt gives 0.7 * 0.8 * 0.85 * 0.85 ≈ 0.40, times DeadlyFactor.
         float koef = 1f;
-        Item eqp = SelfInventory.GetEquppedItem(1);
+        Item eqp = SelfInventory.GetEquppedItem(Inventory.RHand);
         koef *= DeadlyFactor;
         if (eqp.Type2 == ItemTemplate.ItemAdvansedType.OneHandSword) {
             if (DamagedLimbs[RightHand] > 0)
@@ -396,7 +396,7 @@ public class Player {
     /// </summary>
     /// <returns>Возвращает строку с отображением минимального и максимального урона</returns>
     internal string DamageToString() {
-        Item eqp = SelfInventory.GetEquppedItem(1);
+        Item eqp = SelfInventory.GetEquppedItem(Inventory.RHand);
         // This display applies STRONG HAND to the minimum only and leaves out Retribution, so it
         // can differ from Damage.
         return (int)(eqp.DamageMin * (1 + Strength / 10f) * (SelfPerks.StrongHand ? 1.1f : 1f)) + " - " + (int)(eqp.DamageMax * (1 + Strength / 10f));
@@ -406,7 +406,7 @@ public class Player {
     /// Содержит текущий урон игрока
     /// </summary>
     internal int Damage {get{
-        Item eqp = SelfInventory.GetEquppedItem(1);
+        Item eqp = SelfInventory.GetEquppedItem(Inventory.RHand);
         // While the accuracy effect is active, damage is always the weapon's maximum.
         if (Effects[AccuracyEffect] > 0)
             return (int)(eqp.DamageMax * (1 + Strength / 10f) * (SelfPerks.Retribution ? HP < MaxHP / 3f ? 1.4f : 1f : 1f));
@@ -418,7 +418,7 @@ public class Player {
     /// Содержит текущее значение стоимости атаки в запасе сил для текущей экипировки игрока
     /// </summary>
     internal int AttackSpCost {get{
-        Item eqp = SelfInventory.GetEquppedItem(1);
+        Item eqp = SelfInventory.GetEquppedItem(Inventory.RHand);
         return eqp.SPCost();
     }}
 
@@ -441,46 +441,46 @@ public class Player {
         int ret = 0;
         switch (bodypart) {
             case LeftHand:
-                ret += 20 + SelfInventory.GetEquppedItem(8).Defence() +
-                    SelfInventory.GetEquppedItem(6).Defence() +
-                    SelfInventory.GetEquppedItem(4).Defence();
+                ret += 20 + SelfInventory.GetEquppedItem(Inventory.LForearm).Defence() +
+                    SelfInventory.GetEquppedItem(Inventory.LShoulder).Defence() +
+                    SelfInventory.GetEquppedItem(Inventory.BodyUnderware).Defence();
             break;
 
             case Head:
-                ret += 30 + SelfInventory.GetEquppedItem(3).Defence();
+                ret += 30 + SelfInventory.GetEquppedItem(Inventory.Head).Defence();
             break;
 
             case RightHand:
-                ret += 20 + SelfInventory.GetEquppedItem(7).Defence() +
-                    SelfInventory.GetEquppedItem(9).Defence() +
-                    SelfInventory.GetEquppedItem(4).Defence();
+                ret += 20 + SelfInventory.GetEquppedItem(Inventory.RShoulder).Defence() +
+                    SelfInventory.GetEquppedItem(Inventory.RForearm).Defence() +
+                    SelfInventory.GetEquppedItem(Inventory.BodyUnderware).Defence();
             break;
 
             case LeftLeg:
-                ret += 15 + SelfInventory.GetEquppedItem(2).Defence() +
-                    SelfInventory.GetEquppedItem(11).Defence() +
-                    SelfInventory.GetEquppedItem(10).Defence();
+                ret += 15 + SelfInventory.GetEquppedItem(Inventory.Feet).Defence() +
+                    SelfInventory.GetEquppedItem(Inventory.LLeg).Defence() +
+                    SelfInventory.GetEquppedItem(Inventory.LegsUnderware).Defence();
             break;
 
             case RightLeg:
-                ret += 15 + SelfInventory.GetEquppedItem(2).Defence() +
-                    SelfInventory.GetEquppedItem(12).Defence() +
-                    SelfInventory.GetEquppedItem(10).Defence();
+                ret += 15 + SelfInventory.GetEquppedItem(Inventory.Feet).Defence() +
+                    SelfInventory.GetEquppedItem(Inventory.RLeg).Defence() +
+                    SelfInventory.GetEquppedItem(Inventory.LegsUnderware).Defence();
             break;
 
             case Body:
-                ret += 0 + SelfInventory.GetEquppedItem(5).Defence() + SelfInventory.GetEquppedItem(4).Defence();
+                ret += 0 + SelfInventory.GetEquppedItem(Inventory.Body).Defence() + SelfInventory.GetEquppedItem(Inventory.BodyUnderware).Defence();
             break;
         }
         // A shield or sword adds block only for attacks from 120–240 degrees (multiplier above
         // 0.7).
         if (attackAngle > 0.7f) {
-            if (SelfInventory.GetEquppedItem(LeftHand).Type1 == ItemTemplate.ItemBasicType.Shield)
-                ret += (int)(SelfInventory.GetEquppedItem(LeftHand).Defence() * (DamagedLimbs[LeftHand] > 0 ? 0.5f : 1f));
-            if (SelfInventory.GetEquppedItem(1).Type2 == ItemTemplate.ItemAdvansedType.OneHandSword)
-                ret += (int)(SelfInventory.GetEquppedItem(1).Defence() * (DamagedLimbs[RightHand] > 0 ? 0.5f : 1f));
-            if (SelfInventory.GetEquppedItem(1).Type2 == ItemTemplate.ItemAdvansedType.TwoHandSword)
-                ret += (int)(SelfInventory.GetEquppedItem(1).Defence() *
+            if (SelfInventory.GetEquppedItem(Inventory.LHand).Type1 == ItemTemplate.ItemBasicType.Shield)
+                ret += (int)(SelfInventory.GetEquppedItem(Inventory.LHand).Defence() * (DamagedLimbs[LeftHand] > 0 ? 0.5f : 1f));
+            if (SelfInventory.GetEquppedItem(Inventory.RHand).Type2 == ItemTemplate.ItemAdvansedType.OneHandSword)
+                ret += (int)(SelfInventory.GetEquppedItem(Inventory.RHand).Defence() * (DamagedLimbs[RightHand] > 0 ? 0.5f : 1f));
+            if (SelfInventory.GetEquppedItem(Inventory.RHand).Type2 == ItemTemplate.ItemAdvansedType.TwoHandSword)
+                ret += (int)(SelfInventory.GetEquppedItem(Inventory.RHand).Defence() *
                     (DamagedLimbs[RightHand] > 0 ? 0.7f : 1f) * (DamagedLimbs[LeftHand] > 0 ? 0.8f : 1f));
         }
         // Example: ret 50, BaseDefence 10, koef 1.5, FleeFactor 1, angle 0.9 gives (int)(60 *
@@ -515,58 +515,58 @@ public class Player {
         if (UnityEngine.Random.Range(0, 20) != 0) { // 5% шанс, что броня не поглотит урон
             switch (bodypart) {
                 case LeftHand:
-                    ret += SelfInventory.GetEquppedItem(4).DamageAbsorption / 2;
-                    SelfInventory.GetEquppedItem(4).AddDurability(-1);
+                    ret += SelfInventory.GetEquppedItem(Inventory.BodyUnderware).DamageAbsorption / 2;
+                    SelfInventory.GetEquppedItem(Inventory.BodyUnderware).AddDurability(-1);
                     if (UnityEngine.Random.Range(0, 2) == 0) {
-                        ret += SelfInventory.GetEquppedItem(6).DamageAbsorption;
-                        SelfInventory.GetEquppedItem(6).AddDurability(-1);
+                        ret += SelfInventory.GetEquppedItem(Inventory.LShoulder).DamageAbsorption;
+                        SelfInventory.GetEquppedItem(Inventory.LShoulder).AddDurability(-1);
                     } else {
-                        ret += SelfInventory.GetEquppedItem(8).DamageAbsorption;
-                        SelfInventory.GetEquppedItem(8).AddDurability(-1);
+                        ret += SelfInventory.GetEquppedItem(Inventory.LForearm).DamageAbsorption;
+                        SelfInventory.GetEquppedItem(Inventory.LForearm).AddDurability(-1);
                     }
                     break;
                 case Head:
-                    ret += SelfInventory.GetEquppedItem(3).DamageAbsorption;
-                    SelfInventory.GetEquppedItem(3).AddDurability(-1);
+                    ret += SelfInventory.GetEquppedItem(Inventory.Head).DamageAbsorption;
+                    SelfInventory.GetEquppedItem(Inventory.Head).AddDurability(-1);
                     break;
                 case RightHand:
-                    ret += SelfInventory.GetEquppedItem(4).DamageAbsorption;
-                    SelfInventory.GetEquppedItem(4).AddDurability(-1);
+                    ret += SelfInventory.GetEquppedItem(Inventory.BodyUnderware).DamageAbsorption;
+                    SelfInventory.GetEquppedItem(Inventory.BodyUnderware).AddDurability(-1);
                     if (UnityEngine.Random.Range(0, 2) == 0) {
-                        ret += SelfInventory.GetEquppedItem(7).DamageAbsorption;
-                        SelfInventory.GetEquppedItem(7).AddDurability(-1);
+                        ret += SelfInventory.GetEquppedItem(Inventory.RShoulder).DamageAbsorption;
+                        SelfInventory.GetEquppedItem(Inventory.RShoulder).AddDurability(-1);
                     } else {
-                        ret += SelfInventory.GetEquppedItem(9).DamageAbsorption;
-                        SelfInventory.GetEquppedItem(9).AddDurability(-1);
+                        ret += SelfInventory.GetEquppedItem(Inventory.RForearm).DamageAbsorption;
+                        SelfInventory.GetEquppedItem(Inventory.RForearm).AddDurability(-1);
                     }
                     break;
                 case LeftLeg:
-                    ret += SelfInventory.GetEquppedItem(10).DamageAbsorption;
-                    SelfInventory.GetEquppedItem(10).AddDurability(-1);
+                    ret += SelfInventory.GetEquppedItem(Inventory.LegsUnderware).DamageAbsorption;
+                    SelfInventory.GetEquppedItem(Inventory.LegsUnderware).AddDurability(-1);
                     if (UnityEngine.Random.Range(0, 2) == 0) {
-                        ret += SelfInventory.GetEquppedItem(2).DamageAbsorption;
-                        SelfInventory.GetEquppedItem(2).AddDurability(-1);
+                        ret += SelfInventory.GetEquppedItem(Inventory.Feet).DamageAbsorption;
+                        SelfInventory.GetEquppedItem(Inventory.Feet).AddDurability(-1);
                     } else {
-                        ret += SelfInventory.GetEquppedItem(11).DamageAbsorption;
-                        SelfInventory.GetEquppedItem(11).AddDurability(-1);
+                        ret += SelfInventory.GetEquppedItem(Inventory.LLeg).DamageAbsorption;
+                        SelfInventory.GetEquppedItem(Inventory.LLeg).AddDurability(-1);
                     }
                     break;
                 case RightLeg:
-                    ret += SelfInventory.GetEquppedItem(10).DamageAbsorption;
-                    SelfInventory.GetEquppedItem(10).AddDurability(-1);
+                    ret += SelfInventory.GetEquppedItem(Inventory.LegsUnderware).DamageAbsorption;
+                    SelfInventory.GetEquppedItem(Inventory.LegsUnderware).AddDurability(-1);
                     if (UnityEngine.Random.Range(0, 2) == 0) {
-                        ret += SelfInventory.GetEquppedItem(2).DamageAbsorption;
-                        SelfInventory.GetEquppedItem(2).AddDurability(-1);
+                        ret += SelfInventory.GetEquppedItem(Inventory.Feet).DamageAbsorption;
+                        SelfInventory.GetEquppedItem(Inventory.Feet).AddDurability(-1);
                     } else {
-                        ret += SelfInventory.GetEquppedItem(12).DamageAbsorption;
-                        SelfInventory.GetEquppedItem(12).AddDurability(-1);
+                        ret += SelfInventory.GetEquppedItem(Inventory.RLeg).DamageAbsorption;
+                        SelfInventory.GetEquppedItem(Inventory.RLeg).AddDurability(-1);
                     }
                     break;
                 case Body:
-                    ret += SelfInventory.GetEquppedItem(4).DamageAbsorption;
-                    SelfInventory.GetEquppedItem(4).AddDurability(-1);
-                    ret += SelfInventory.GetEquppedItem(5).DamageAbsorption;
-                    SelfInventory.GetEquppedItem(5).AddDurability(-1);
+                    ret += SelfInventory.GetEquppedItem(Inventory.BodyUnderware).DamageAbsorption;
+                    SelfInventory.GetEquppedItem(Inventory.BodyUnderware).AddDurability(-1);
+                    ret += SelfInventory.GetEquppedItem(Inventory.Body).DamageAbsorption;
+                    SelfInventory.GetEquppedItem(Inventory.Body).AddDurability(-1);
                     break;
             }
         }
@@ -588,14 +588,14 @@ public class Player {
     /// (Как часто атакует текущим оружием)
     /// </summary>
     internal float AttackSpeed {get {
-        return SelfInventory.GetEquppedItem(1).Speed * 500f / SpeedTime;
+        return SelfInventory.GetEquppedItem(Inventory.RHand).Speed * 500f / SpeedTime;
     }}
 
     /// <summary>
     /// Содержит значение скорости персонажа в бою при атаке
     /// </summary>
     internal int AttackTime {get{
-        return (int)(SpeedTime / SelfInventory.GetEquppedItem(1).Speed);
+        return (int)(SpeedTime / SelfInventory.GetEquppedItem(Inventory.RHand).Speed);
     }}
 
     /// <summary>
