@@ -34,13 +34,13 @@ public class HexCursor : MonoBehaviour {
 			if (Hit.transform){					
 				bool leadingToGrid=ConvertCoords.LeadingToHexGrid(Hit.point, Lobby.self.CurrentLocation.SizeX, Lobby.self.CurrentLocation.SizeY, out tempVector);
 				// This can fall outside the grid, in which case Type becomes OnObstacles.
-				Vector2i coordForToShow=(Vector2i)ConvertCoords.ConvertWorldHexCoordToCatresianCoord(new Vector2(Hit.point.x, Hit.point.z));
+				Vector2i cellCoord=(Vector2i)ConvertCoords.ConvertWorldHexCoordToCatresianCoord(new Vector2(Hit.point.x, Hit.point.z));
 
 				// Places the cursor just above the grid plane at y 0.
 				tempVector.y=0.02f;
-                ActionMenu.ActionMenu0.HexCoord=coordForToShow;
+                ActionMenu.ActionMenu0.HexCoord=cellCoord;
 				if (leadingToGrid){
-					ActionMenu.ActionMenu0.Type=Lobby.self.CurrentLocation.GetTypeForAvailableCellActions(coordForToShow);
+					ActionMenu.ActionMenu0.Type=Lobby.self.CurrentLocation.GetTypeForAvailableCellActions(cellCoord);
 				}
 				else {
 					ActionMenu.ActionMenu0.Type=ActionMenu.MenuType.OnObstacles;
@@ -48,7 +48,7 @@ public class HexCursor : MonoBehaviour {
 				if (Lobby.self.CurrentLocation.GetPlayer()!=null){
 					// The menu opens only on the player's own cell or a neighbouring one, shown
 					// blue; other cells are red.
-					if (coordForToShow.IsHexNeighbor(Lobby.self.CurrentLocation.GetPlayer().Coord) || coordForToShow== Lobby.self.CurrentLocation.GetPlayer().Coord){
+					if (cellCoord.IsHexNeighbor(Lobby.self.CurrentLocation.GetPlayer().Coord) || cellCoord== Lobby.self.CurrentLocation.GetPlayer().Coord){
 						renderer.material.color=new Color(0,0,1,1);
 						if (Mouse.isMouseButtonUp){
 							ActionMenu.ActionMenu0.Set(Camera0.WorldToScreenPoint(tempVector+Vector3.up*Mathf.Lerp(3f,0.8f,MouseMove.currentCameraPos)));

@@ -227,11 +227,11 @@ public class ItemTemplate
 
         get
         {
-            string name;
+            string text;
             
-            if (description.TryGetValue(Localization.Language,out name))
+            if (description.TryGetValue(Localization.Language,out text))
             {
-                return name;
+                return text;
             }
 
             return "none";

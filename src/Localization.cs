@@ -11,10 +11,10 @@ public class Localization : MonoBehaviour {
     public static void Load(string language = "ru") {
         dictionary.Clear();
         Language = language;
-        // regexp matches the key in "[key:value]"; regexp2 matches the value. They are paired by
-        // index, which requires equal counts.
-        System.Text.RegularExpressions.Regex regexp = new System.Text.RegularExpressions.Regex(@"(?<=\[)\w+(?=:)");
-        System.Text.RegularExpressions.Regex regexp2 = new System.Text.RegularExpressions.Regex(@"(?<=:)[^\]]+(?=\])");
+        // keyRegex matches the key in "[key:value]"; valueRegex matches the value. They are paired
+        // by index, which requires equal counts.
+        System.Text.RegularExpressions.Regex keyRegex = new System.Text.RegularExpressions.Regex(@"(?<=\[)\w+(?=:)");
+        System.Text.RegularExpressions.Regex valueRegex = new System.Text.RegularExpressions.Regex(@"(?<=:)[^\]]+(?=\])");
         TextAsset temp = Resources.Load("Localization") as TextAsset;
         if (temp == null) {
             DialogBox.AddDialogBox("<size=20><color=red>\nText load error!!!</color></size>", "OK", null, null, null, 6, 3, null);
@@ -22,18 +22,18 @@ public class Localization : MonoBehaviour {
         }
         MyUtils.PushString PS = new MyUtils.PushString(temp.text);
         string res = PS.GetString(language);
-        System.Text.RegularExpressions.MatchCollection matchker = regexp.Matches(res);
-        System.Text.RegularExpressions.MatchCollection matchker2 = regexp2.Matches(res);
+        System.Text.RegularExpressions.MatchCollection keyMatches = keyRegex.Matches(res);
+        System.Text.RegularExpressions.MatchCollection valueMatches = valueRegex.Matches(res);
         // If the counts differ, the pairs would be misaligned, so the whole language is rejected
         // and the dictionary stays empty.
-        if (matchker.Count != matchker2.Count || matchker.Count == 0) {
+        if (keyMatches.Count != valueMatches.Count || keyMatches.Count == 0) {
             DialogBox.AddDialogBox("<size=20><color=red>\n" + language.ToUpper() + " lang load error!!!</color></size>", "OK", null, null, null, 6, 3, null);
             return;
         }
         // If a key appears twice, the first occurrence wins.
-        for (int i = 0; i < matchker2.Count; i++)
-            if (!dictionary.ContainsKey(matchker[i].Value))
-                dictionary.Add(matchker[i].Value, matchker2[i].Value);
+        for (int i = 0; i < valueMatches.Count; i++)
+            if (!dictionary.ContainsKey(keyMatches[i].Value))
+                dictionary.Add(keyMatches[i].Value, valueMatches[i].Value);
     }
 
     public static string GetPhrase(string key) {

@@ -164,7 +164,7 @@ public class Location {
     public void LoadObstacles(string mapName, SpecialHexCellParams.CellType place = SpecialHexCellParams.CellType.PlayersSpawn1) {
         Portals.StrengerNextAppearance--;
         locationName = mapName;
-        List<Vector2i> buffChaos = new List<Vector2i>();
+        List<Vector2i> chaosCells = new List<Vector2i>();
         if (Portals.GetRoomName(mapName) != string.Empty) {
             new Timer(() => DamageNumbers.AddNumber(0, 0, Portals.GetRoomName(mapName), Color.white, 2), 0.2f);
         }
@@ -172,11 +172,11 @@ public class Location {
             _rootGameObject = new GameObject();
             _rootGameObject.name = "locationGameObject";
         }
-        List<Vector2i> buff = new List<Vector2i>();
+        List<Vector2i> obstacles = new List<Vector2i>();
         // The map mask text must contain "grid", "size" and "limits". The grid holds one int per
         // cell in x-major order, size[0]*size[1] entries in total.
         PushString buffer = new PushString(((TextAsset) Resources.Load("MapMasks/" + mapName)).text);
-        int[] arr = buffer.GetInts("grid");
+        int[] grid = buffer.GetInts("grid");
         int[] size = buffer.GetInts("size");
         int[] limits = buffer.GetInts("limits");
 
@@ -189,16 +189,16 @@ public class Location {
         int iter = 0;
         for (int i = 0; i < size[0]; i++) {
             for (int j = 0; j < size[1]; j++) {
-                short[] converted = ConvertIntTo2Short(arr[iter]);
+                short[] converted = ConvertIntTo2Short(grid[iter]);
                 // Type 3 becomes a blocking obstacle, and a floor hex is never drawn on it.
                 if (converted[0] == 3) // instance box
                 {
-                    buff.Add(new Vector2i(i, j));
+                    obstacles.Add(new Vector2i(i, j));
                     FindPathWorld.MarkPosition(new Vector2i(i, j), true);
                 }
                 else if (Portals.Chaos && converted[0] != 1 && converted[0] != 4 && converted[0] != 5 && converted[0] != 6 && !Portals.PortalIsFound(mapName)
                          && converted[0] != 107 && converted[0] != 109 && converted[0] != 112 && converted[0] != 114) {
-                    buffChaos.Add(new Vector2i(i, j));
+                    chaosCells.Add(new Vector2i(i, j));
                 }
                 else if (converted[0] == (int)place || (converted[0] > 100 && !StartGame.Player1.RoomIsVisited(mapName) && !Portals.PortalIsFound(mapName))) {
                     FindPathWorld.MarkPosition(new Vector2i(i, j), true);
@@ -247,13 +247,13 @@ public class Location {
             // gives min(6, 5) = 5, so 1..4 mobs.
             int count = UnityEngine.Random.Range(1, Mathf.Min(6, 3 + StartGame.Player1.Lvl / 5));
             for (int a = 0; a < count; a++) {
-                if (buffChaos.Count == 0) {
+                if (chaosCells.Count == 0) {
                     break;
                 }
-                int chaosIndex = UnityEngine.Random.Range(0, buffChaos.Count);
-                Vector2i chaosPos = buffChaos[chaosIndex];
+                int chaosIndex = UnityEngine.Random.Range(0, chaosCells.Count);
+                Vector2i chaosPos = chaosCells[chaosIndex];
                 // Each candidate is removed once used, so two chaos mobs never share a cell.
-                buffChaos.RemoveAt(chaosIndex);
+                chaosCells.RemoveAt(chaosIndex);
 
                 FindPathWorld.MarkPosition(chaosPos, true);
                 prefab = Resources.Load("Characters/0SecondChar/1_mob") as GameObject;
@@ -273,7 +273,7 @@ public class Location {
         // Size and obstacles must be set before DrawField, which reads them.
         sizeX = size[0];
         sizeY = size[1];
-        Obstacles = buff;
+        Obstacles = obstacles;
         if (Hex == null) {
             Hex = Resources.Load("Enveroment/HexNew") as GameObject;
         }
