@@ -158,8 +158,7 @@ public class CharacterSetup {
 	/// Attribute cap is 10, or 11 once FoundPortals[3] is set or Portals.Lvl is above 0.
 	/// </summary>
 	private int GetMaxStat(){
-		int addLevel = 10;
-		return addLevel+((Portals.FoundPortals[3] || Portals.Lvl>0)? 1 : 0);
+		return 10+((Portals.FoundPortals[3] || Portals.Lvl>0)? 1 : 0);
 	}
 	/// <summary>
 	/// Draws the attribute bar as a side effect: grey end caps and one 11px segment per point
@@ -182,7 +181,7 @@ public class CharacterSetup {
 			countStars+=" ";
 		}
 	
-		return countStars+string.Empty;
+		return countStars;
 		
 	}
 	

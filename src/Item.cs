@@ -389,11 +389,11 @@ public class Item
     /// </summary>
     public float BadDurabilityFactor()
     {
-        return Durability == 0 ? 1.0f : Mathf.Min(1.0f, (float) CurrentDurability / (float) Durability  + 0.1f); 
+        return Durability == 0 ? 1.0f : Mathf.Min(1.0f, (float) CurrentDurability / Durability  + 0.1f); 
     }
     public float CurrentDurabilityFactor()
     {
-        return Durability == 0 ? 1.0f : (float)CurrentDurability / (float)Durability; 
+        return Durability == 0 ? 1.0f : (float)CurrentDurability / Durability; 
     }
 
     public int Attack()
@@ -403,11 +403,8 @@ public class Item
 
     public int Defence()
     {
-        float durabilityFactor = 1;
-        durabilityFactor *= BadDurabilityFactor(); 
-
         // Upgrades add flat defence to non-weapons only.
-        return (int)(Template.Defence * durabilityFactor + (Template.Type1 != ItemTemplate.ItemBasicType.Weapon ? _upgrade : 0) + ModsDefence());
+        return (int)(Template.Defence * BadDurabilityFactor() + (Template.Type1 != ItemTemplate.ItemBasicType.Weapon ? _upgrade : 0) + ModsDefence());
     }
 
     public int SPCost()

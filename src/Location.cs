@@ -260,8 +260,7 @@ public class Location {
 
                 GameObject result = Object.Instantiate(prefab) as GameObject;
                 result.transform.parent = _rootGameObject.transform;
-                Player pl = null;
-                pl = PlayersPresets.CreatePlayer(100);
+                Player pl = PlayersPresets.CreatePlayer(100);
                 pl.CurrentTime = UnityEngine.Random.Range(0, pl.SpeedTime);
 
                 Players.Add(pl.id, new VisualPlayer(pl, result, chaosPos, pl.Name, 2, new[] {
@@ -825,7 +824,7 @@ public class Location {
                     }
                     else if (where == 2) {
                         dmgSP += 40;
-                        if (damage / (float) whom.Player.MaxHP * 200 > UnityEngine.Random.Range(0, 100)) {
+                        if (damage / whom.Player.MaxHP * 200 > UnityEngine.Random.Range(0, 100)) {
                             dmgSP += Mathf.Max(0, (500 + damage - whom.Player.MaxHP * 0.4f) * 0.3f) * weapon.Weight / 100f;
                             damage *= 1.2f;
                         }
@@ -930,11 +929,11 @@ public class Location {
                     action += () => {
                         if (Team == _location.GetPlayer().Team) {
                             new Timer(() => {
-                                StartGame.Player1.Gold += (int) ((1 + (damage - whom.Player.HP) / (float) whom.Player.MaxHP * 0.2f) * whom.Player.Gold);
-                                StartGame.Player1.ShopExp += (1 + (damage - whom.Player.HP) / (float)whom.Player.MaxHP * 0.2f) * whom.Player.Gold * 0.0008f;
+                                StartGame.Player1.Gold += (int) ((1 + (damage - whom.Player.HP) / whom.Player.MaxHP * 0.2f) * whom.Player.Gold);
+                                StartGame.Player1.ShopExp += (1 + (damage - whom.Player.HP) / whom.Player.MaxHP * 0.2f) * whom.Player.Gold * 0.0008f;
                                 DamageNumbers.AddNumber(
                                                         0, 0,
-                                                        "+" + (int) ((1 + (damage - whom.Player.HP) / (float) whom.Player.MaxHP * 0.2f) * whom.Player.Gold),
+                                                        "+" + (int) ((1 + (damage - whom.Player.HP) / whom.Player.MaxHP * 0.2f) * whom.Player.Gold),
                                                         Color.white, 2);
                             }, 0.1f);
                             ItemTemplate tempTemplate = null;
@@ -1042,7 +1041,7 @@ public class Location {
             if (potionType == 104) {
                 // Potion 104 sets HP and SP to the average of their fractions. Example: 50 percent
                 // HP and 90 percent SP both become 70 percent.
-                float temp = (Player.HP / (float) Player.MaxHP + Player.SP / (float) Player.MaxSP) * 0.5f;
+                float temp = (Player.HP / Player.MaxHP + Player.SP / Player.MaxSP) * 0.5f;
                 Player.HP = (int) Mathf.Max(1, Player.MaxHP * temp);
                 Player.SP = (int) (Player.MaxSP * temp);
             }

@@ -418,8 +418,7 @@ public class Player {
     /// Содержит текущее значение стоимости атаки в запасе сил для текущей экипировки игрока
     /// </summary>
     internal int AttackSpCost {get{
-        Item eqp = SelfInventory.GetEquppedItem(Inventory.RHand);
-        return eqp.SPCost();
+        return SelfInventory.GetEquppedItem(Inventory.RHand).SPCost();
     }}
 
     /// <summary>

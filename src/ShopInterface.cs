@@ -429,7 +429,7 @@ public class ShopInterface
                                 if (ShopInterface.items[i].ItemId >= 100)
                                 {
                                     StartGame.Player1.SelfInventory.RemoveItem(ShopInterface.items[i]);
-                                    Lobby.self.CurrentLocation.GetPlayer().DrinkPotion((int) ShopInterface.items[i].ItemId);
+                                    Lobby.self.CurrentLocation.GetPlayer().DrinkPotion(ShopInterface.items[i].ItemId);
                                     // Refilter on the next frame so a used-up potion leaves the list; the rows
                                     // below still read this pass's list.
                                     new UnityTimer.Timer(UpdateInfo, 0f);
@@ -593,11 +593,11 @@ public class ShopInterface
 
             GUI.Label(new Rect(0 + x + 250 - 10, 0 + y + 175 - 18 - 18 - 18, 200, 30), "<size=14><color=#386db4>" + Localization.GetPhrase("spcost")+":</color></size>", "LeftText");
             GUI.Label(new Rect(0 + x - 190, 0 + y + 175 - 18 - 18 - 18, 585, 30), "<size=15>" + item.SPCost() + "</size>", "RightText");
-            DrawArrow(0 + x + 250 - 10 + 155, 0 + y + 116 + 18, (int)(StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).SPCost()), (int)item.SPCost(), true);
+            DrawArrow(0 + x + 250 - 10 + 155, 0 + y + 116 + 18, StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).SPCost(), item.SPCost(), true);
 
             GUI.Label(new Rect(0 + x + 250 - 10, 0 + y + 175 - 18 - 18, 200, 30), "<size=14><color=#386db4>" + Localization.GetPhrase("attack")+":</color></size>", "LeftText");
             GUI.Label(new Rect(0 + x - 190, 0 + y + 175 - 18 - 18, 585, 30), "<size=15>" + (item.Attack() > 0 ? "+" : string.Empty) + item.Attack() + "</size>", "RightText");
-            DrawArrow(0 + x + 250 - 10 + 155, 0 + y + 116 + 18 + 18, (int)StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).Attack(), (int)item.Attack(), false);
+            DrawArrow(0 + x + 250 - 10 + 155, 0 + y + 116 + 18 + 18, StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).Attack(), item.Attack(), false);
 
             GUI.Label(new Rect(0 + x + 250 - 10, 0 + y + 175 - 18, 200, 30), "<size=14><color=#386db4>" + Localization.GetPhrase("speed")+":</color></size>", "LeftText");
             GUI.Label(new Rect(0 + x - 190, 0 + y + 175 - 18, 585, 30), "<size=15>" + item.Speed.ToString("0.##") + "</size>", "RightText");
@@ -607,13 +607,13 @@ public class ShopInterface
         {
             GUI.Label(new Rect(0 + x + 250 - 10, 0 + y + 175 - 18 - 18 - 18 - 18, 200, 30), "<size=14><color=#386db4>" + Localization.GetPhrase("dmgabsorb")+":</color></size>", "LeftText");
             GUI.Label(new Rect(0 + x - 190, 0 + y + 175 - 18 - 18 - 18 - 18, 585, 30), "<size=15>" + item.DamageAbsorption + "</size>", "RightText");
-            DrawArrow(0 + x + 250 - 10 + 155, 0 + y + 116, (int)StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).DamageAbsorption, (int)item.DamageAbsorption, false);
+            DrawArrow(0 + x + 250 - 10 + 155, 0 + y + 116, StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).DamageAbsorption, item.DamageAbsorption, false);
         }
         if (item.Type1 == ItemTemplate.ItemBasicType.Shield)
         {
             GUI.Label(new Rect(0 + x + 250 - 10, 0 + y + 175 - 18 - 18 - 18 - 18, 200, 30), "<size=14><color=#386db4>" + Localization.GetPhrase("defence")+":</color></size>", "LeftText");
             GUI.Label(new Rect(0 + x - 190, 0 + y + 175 - 18 - 18 - 18 - 18, 585, 30), "<size=15>" + item.Defence() + "</size>", "RightText");
-            DrawArrow(0 + x + 250 - 10 + 155, 0 + y + 116, (int)StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).Defence(), (int)item.Defence(), false);
+            DrawArrow(0 + x + 250 - 10 + 155, 0 + y + 116, StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).Defence(), item.Defence(), false);
         }
         
         // The price turns red when unaffordable. This only affects display; the click handler
@@ -647,12 +647,12 @@ public class ShopInterface
 
         GUI.Label(new Rect(0 + x - 30 - 20 - 10, 0 + y + 175 - 18 - 18 - 18 - 18, 585, 30), "<size=13>" + Localization.GetPhrase("weight")+": " + item.Weight.ToString() + "</size>", "RightText");
         // Consumables get no weight comparison arrow.
-        if (item.Type1 != ItemTemplate.ItemBasicType.UsedItem) DrawArrow(0 + x + 250 - 10 + 155 + 135, 0 + y + 116, (int)(StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).Weight), (int)item.Weight, true);
+        if (item.Type1 != ItemTemplate.ItemBasicType.UsedItem) DrawArrow(0 + x + 250 - 10 + 155 + 135, 0 + y + 116, StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).Weight, item.Weight, true);
         // Durability is shown only for items that have any. The current value turns red when
         // BadDurabilityFactor is below 1.
         if (item.Durability > 0)
         {
-            DrawArrow(0 + x + 250 - 10 + 155 + 135, 0 + y + 116 + 18 + 18 + 18 + 18, (int)(StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).Durability), (int)item.Durability, false);
+            DrawArrow(0 + x + 250 - 10 + 155 + 135, 0 + y + 116 + 18 + 18 + 18 + 18, StartGame.Player1.SelfInventory.GetEquppedItemBySlots(item.Bodypart).Durability, item.Durability, false);
             if (item.BadDurabilityFactor() >= 1)
                 GUI.Label(new Rect(0 + x - 30 - 20 -5, 0 + y + 70 + 180 - 75, 585, 30), "<size=13>" + Localization.GetPhrase("durability")+": " + item.CurrentDurability + "/" + item.Durability + "</size>", "RightText");
             else

@@ -66,11 +66,11 @@ public class Sprite : MonoBehaviour {
 	}
 	public void SetByAspectX(){
 		// Needs a main texture. A 200x100 texture with size.y 1 gives size.x 2.
-		aspectRatio=(float)renderer.sharedMaterial.mainTexture.width/(float)renderer.sharedMaterial.mainTexture.height;
+		aspectRatio=(float)renderer.sharedMaterial.mainTexture.width/renderer.sharedMaterial.mainTexture.height;
 		size.x=size.y*aspectRatio;
 	}
 	public void SetByAspectY(){
-		aspectRatio=(float)renderer.sharedMaterial.mainTexture.width/(float)renderer.sharedMaterial.mainTexture.height;
+		aspectRatio=(float)renderer.sharedMaterial.mainTexture.width/renderer.sharedMaterial.mainTexture.height;
 		size.y=size.x/aspectRatio;
 	}
 	public void SetRealSize(){

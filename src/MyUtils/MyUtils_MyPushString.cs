@@ -203,7 +203,7 @@ namespace MyUtils {
 			if(str == null || str.Length == 0) return null;
 			// Numbers are stored as one character offset by 35; the character '(' (40) decodes to
 			// 5.
-			return (int)str[0] - 35;
+			return str[0] - 35;
 		}
 		public int[] UnpackIntMass(string key) 
 		{
@@ -313,8 +313,8 @@ namespace MyUtils {
 			{
 				// Splits each int into a low half and a high half, each 0 to 65535;
 				// ConvertMassToTrueInt puts them back together.
-				newMass[i * 2 + 0] = (int)((ushort)mass[i] & 0xFFFF);
-				newMass[i * 2 + 1] = (int)((ushort)(mass[i] >> 16) & 0xFFFF);
+				newMass[i * 2 + 0] = (ushort)mass[i] & 0xFFFF;
+				newMass[i * 2 + 1] = (ushort)(mass[i] >> 16) & 0xFFFF;
 			}
 			return newMass;
 		}
